@@ -8,14 +8,9 @@ using System.Data;
 
 using FENLEREN.Data;
 using FENLEREN.Infra.UI.Messages;
-using FENLEREN.Infra.Common.Exceptions;
 using FENLEREN.Infra.Common.Security;
-using FENLEREN.Infra.Common.InitialData;
-using FENLEREN.Infra.Common.UserContext;
 using FENLEREN.Security.Data.Base;
 using FENLEREN.Security.BizFacadeLayer;
-using FENLEREN.Security.Common;
-using FENLEREN.Security.Common.Share;
 using MessageBox = FENLEREN.Infra.UI.Messages.MessageBox;
 
 namespace FENLEREN.Security.WinUI
@@ -1119,7 +1114,7 @@ namespace FENLEREN.Security.WinUI
 				int resultedRows = BFL.Delete(deletingRow.GetFreeDataRow());
 				if (resultedRows > 0)
 				{
-					tvwMain.Nodes.Remove (node);
+					node.Remove ();
 					this.ShowListViewItems();
 				}
 			}
@@ -1134,7 +1129,7 @@ namespace FENLEREN.Security.WinUI
 				int resultedRows = BFL.Delete(deletingRow.GetFreeDataRow());
 				if (resultedRows > 0)
 				{
-					tvwMain.Nodes.Remove (node);
+					node.Remove ();
 					this.ShowListViewItems();
 				}
 			}
@@ -1156,7 +1151,7 @@ namespace FENLEREN.Security.WinUI
 				int resultedRows = BFL.Delete(deletingRow.GetFreeDataRow());
 				if (resultedRows > 0)
 				{
-					tvwMain.Nodes.Remove (node);
+					node.Remove ();
 					this.ShowListViewItems();
 				}
 			}
@@ -1171,7 +1166,7 @@ namespace FENLEREN.Security.WinUI
 				int resultedRows = BFL.Delete(deletingRow.GetFreeDataRow());
 				if (resultedRows > 0)
 				{
-					tvwMain.Nodes.Remove (node);
+					node.Remove ();
 					this.ShowListViewItems();
 				}
 			}
@@ -1333,9 +1328,8 @@ namespace FENLEREN.Security.WinUI
 		{
 			lvwMain.Columns.Clear ();
 			lvwMain.Columns.Add("نام کاربر", 150, HorizontalAlignment.Right); 
-			// The full-name column is added only with external HR, but the full-name subitem is
-			// always added. Without that column, the header widths still total the list width: 150
-			// + (Width - 455).
+			// The full-name column and its subitem are added only with external HR. Without that
+			// column, the header widths still total the list width: 150 + (Width - 455).
 			if (UserForm.HasExternalHR)
 			{
 				lvwMain.Columns.Add("نام و نام خانوادگي", 300, HorizontalAlignment.Left); 
@@ -1347,7 +1341,8 @@ namespace FENLEREN.Security.WinUI
 			foreach (TreeNode childNode in node.Nodes)
 			{
 				ListViewItem newListViewItem = new ListViewItem (childNode.Text, childNode.ImageIndex);
-				newListViewItem.SubItems.Add (((TreeNodeData)childNode.Tag).Row[UserTableBase.FirstName.ColumnName].ToString()+" "+((TreeNodeData)childNode.Tag).Row[UserTableBase.LastName.ColumnName].ToString());
+				if (UserForm.HasExternalHR)
+					newListViewItem.SubItems.Add (((TreeNodeData)childNode.Tag).Row[UserTableBase.FirstName.ColumnName].ToString()+" "+((TreeNodeData)childNode.Tag).Row[UserTableBase.LastName.ColumnName].ToString());
 				// The IsActive column is cast to bool, so a row with a DBNull value there would
 				// throw.
 				newListViewItem.SubItems.Add (((bool)((TreeNodeData)childNode.Tag).Row[UserTableBase.IsActive.ColumnName])?"فعال":"غيرفعال");
