@@ -66,7 +66,6 @@ namespace FENLEREN.Security.WinUI
 			// 
 			// btnOk
 			// 
-			this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnOk.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.btnOk.Location = new System.Drawing.Point(96, 72);
 			this.btnOk.Name = "btnOk";
@@ -116,10 +115,10 @@ namespace FENLEREN.Security.WinUI
 			if (txtPassword.Text != txtConfirm.Text)
 			{
 				MessageBox.ShowMessage("رمز عبور و تکرار آن يکسان نيستند");
-				this.DialogResult = DialogResult.None;
 				return;
 			}
 			new UserBFL().ChangePassword(UserID, txtPassword.Text);
+			this.DialogResult = DialogResult.OK;
 		}
 	}
 }

@@ -78,7 +78,6 @@ namespace FENLEREN.Security.WinUI
 			// btnOk
 			// 
 			this.btnOk.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Left)));
-			this.btnOk.DialogResult = System.Windows.Forms.DialogResult.OK;
 			this.btnOk.FlatStyle = System.Windows.Forms.FlatStyle.System;
 			this.btnOk.Location = new System.Drawing.Point(96, 72);
 			this.btnOk.Name = "btnOk";
@@ -157,10 +156,10 @@ namespace FENLEREN.Security.WinUI
 			if (txtName.Text.Trim().Length == 0)
 			{
 				MessageBox.ShowMessage("نام را وارد کنيد");
-				this.DialogResult = DialogResult.None;
 				return;
 			}
 			Save();
+			this.DialogResult = DialogResult.OK;
 		}
 	}
 }
