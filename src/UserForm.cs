@@ -104,6 +104,14 @@ namespace FENLEREN.Security.WinUI
 			this.clbRoles.Size = new System.Drawing.Size(212, 100);
 			this.clbRoles.TabIndex = 8;
 			// 
+			// btnOk
+			// 
+			this.btnOk.Location = new System.Drawing.Point(96, 232);
+			// 
+			// btnCancel
+			// 
+			this.btnCancel.Location = new System.Drawing.Point(6, 232);
+			// 
 			// UserForm
 			// 
 			this.ClientSize = new System.Drawing.Size(320, 264);
