@@ -66,6 +66,23 @@ namespace FENLEREN.Security.BizFacadeLayer
 				table.AcceptChanges();
 			}
 		}
+
+		/// <summary>
+		/// Runs the statement for each modified row of the set's first table, with the values of
+		/// the given columns as @p0, @p1, ...
+		/// </summary>
+		protected void WriteModified(DataSet dataSet, string sql, params DataColumn[] columns)
+		{
+			foreach (DataRow row in dataSet.Tables[0].Rows)
+				if (row.RowState == DataRowState.Modified)
+				{
+					object[] values = new object[columns.Length];
+					for (int i = 0; i < columns.Length; i++)
+						values[i] = row[columns[i].ColumnName];
+					DataAccess.Query(sql, values);
+				}
+			dataSet.AcceptChanges();
+		}
 	}
 
 	public class CategoryBFL : BizFacadeLayerBase<CategoryTableBase>
@@ -114,14 +131,10 @@ namespace FENLEREN.Security.BizFacadeLayer
 		/// <summary>Writes each modified row into the user's permission row, inserting it where there is none.</summary>
 		public override void UpdateBatch(DataSet dataSet)
 		{
-			foreach (DataRow row in dataSet.Tables[0].Rows)
-				if (row.RowState == DataRowState.Modified)
-					DataAccess.Query("INSERT INTO UserPermissions (UserID, PermissionID, IsGranted, IsInherited)"
-						+ " VALUES (@p0, @p1, @p2, @p3) ON CONFLICT (UserID, PermissionID)"
-						+ " DO UPDATE SET IsGranted = @p2, IsInherited = @p3",
-						row[UserPermissionTableBase.UserID.ColumnName], row[UserPermissionTableBase.PermissionID.ColumnName],
-						row[UserPermissionTableBase.IsGranted.ColumnName], row[UserPermissionTableBase.IsInherited.ColumnName]);
-			dataSet.AcceptChanges();
+			WriteModified(dataSet, "INSERT INTO UserPermissions (UserID, PermissionID, IsGranted, IsInherited)"
+				+ " VALUES (@p0, @p1, @p2, @p3) ON CONFLICT (UserID, PermissionID) DO UPDATE SET IsGranted = @p2, IsInherited = @p3",
+				UserPermissionTableBase.UserID, UserPermissionTableBase.PermissionID,
+				UserPermissionTableBase.IsGranted, UserPermissionTableBase.IsInherited);
 		}
 	}
 
@@ -141,13 +154,9 @@ namespace FENLEREN.Security.BizFacadeLayer
 		/// <summary>Writes each modified row into the group's permission row, inserting it where there is none.</summary>
 		public override void UpdateBatch(DataSet dataSet)
 		{
-			foreach (DataRow row in dataSet.Tables[0].Rows)
-				if (row.RowState == DataRowState.Modified)
-					DataAccess.Query("INSERT INTO RolePermissions (RoleID, PermissionID, IsGranted) VALUES (@p0, @p1, @p2)"
-						+ " ON CONFLICT (RoleID, PermissionID) DO UPDATE SET IsGranted = @p2",
-						row[RolePermissionTableBase.RoleID.ColumnName], row[RolePermissionTableBase.PermissionID.ColumnName],
-						row[RolePermissionTableBase.IsGranted.ColumnName]);
-			dataSet.AcceptChanges();
+			WriteModified(dataSet, "INSERT INTO RolePermissions (RoleID, PermissionID, IsGranted) VALUES (@p0, @p1, @p2)"
+				+ " ON CONFLICT (RoleID, PermissionID) DO UPDATE SET IsGranted = @p2",
+				RolePermissionTableBase.RoleID, RolePermissionTableBase.PermissionID, RolePermissionTableBase.IsGranted);
 		}
 	}
 }

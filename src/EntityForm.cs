@@ -8,19 +8,17 @@ using MessageBox = FENLEREN.Infra.UI.Messages.MessageBox;
 namespace FENLEREN.Security.WinUI
 {
 	/// <summary>
-	/// The base of the dialogs that edit one row: CategoryForm, PermissionForm, UserForm and
-	/// RoleForm, with Name and Caption. Each control whose Tag names a column shows and edits that column. With no key
-	/// set the dialog makes a new row; OK refuses an empty Name, saves the row through the facade
-	/// and keeps its key.
+	/// The base of the dialogs that edit one row, with Name and Caption: CategoryForm,
+	/// PermissionForm, UserForm and RoleForm. Each control whose Tag names a column shows and
+	/// edits that column. With no key set the dialog makes a new row; OK refuses an empty Name,
+	/// saves the row through the facade and keeps its key.
 	/// </summary>
-	public class EntityForm : System.Windows.Forms.Form
+	public class EntityForm : DialogForm
 	{
 		protected System.Windows.Forms.Label lblName;
 		protected System.Windows.Forms.TextBox txtName;
 		protected System.Windows.Forms.Label lblCaption;
 		protected System.Windows.Forms.TextBox txtCaption;
-		protected System.Windows.Forms.Button btnOk;
-		protected System.Windows.Forms.Button btnCancel;
 		protected Identity _ID;
 		protected DataRowBase _Row;
 		IBusinessFacadeLayerBase _BFL;
@@ -39,8 +37,6 @@ namespace FENLEREN.Security.WinUI
 			this.txtName = new System.Windows.Forms.TextBox();
 			this.lblCaption = new System.Windows.Forms.Label();
 			this.txtCaption = new System.Windows.Forms.TextBox();
-			this.btnOk = new System.Windows.Forms.Button();
-			this.btnCancel = new System.Windows.Forms.Button();
 			this.SuspendLayout();
 			// 
 			// lblName
@@ -75,46 +71,13 @@ namespace FENLEREN.Security.WinUI
 			this.txtCaption.TabIndex = 3;
 			this.txtCaption.Tag = "Caption";
 			// 
-			// btnOk
-			// 
-			this.btnOk.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.btnOk.Location = new System.Drawing.Point(96, 72);
-			this.btnOk.Name = "btnOk";
-			this.btnOk.Size = new System.Drawing.Size(80, 24);
-			this.btnOk.TabIndex = 20;
-			this.btnOk.Text = "تائيد";
-			this.btnOk.Click += new System.EventHandler(this.btnOk_Click);
-			// 
-			// btnCancel
-			// 
-			this.btnCancel.DialogResult = System.Windows.Forms.DialogResult.Cancel;
-			this.btnCancel.FlatStyle = System.Windows.Forms.FlatStyle.System;
-			this.btnCancel.Location = new System.Drawing.Point(6, 72);
-			this.btnCancel.Name = "btnCancel";
-			this.btnCancel.Size = new System.Drawing.Size(80, 24);
-			this.btnCancel.TabIndex = 21;
-			this.btnCancel.Text = "انصراف";
-			// 
 			// EntityForm
 			// 
-			this.AcceptButton = this.btnOk;
-			this.AutoScaleBaseSize = new System.Drawing.Size(5, 14);
-			this.CancelButton = this.btnCancel;
-			this.ClientSize = new System.Drawing.Size(320, 104);
 			this.Controls.Add(this.lblName);
 			this.Controls.Add(this.txtName);
 			this.Controls.Add(this.lblCaption);
 			this.Controls.Add(this.txtCaption);
-			this.Controls.Add(this.btnOk);
-			this.Controls.Add(this.btnCancel);
-			this.Font = new System.Drawing.Font("Tahoma", 8.25F, System.Drawing.FontStyle.Regular, System.Drawing.GraphicsUnit.Point, ((System.Byte)(178)));
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
-			this.MaximizeBox = false;
-			this.MinimizeBox = false;
 			this.Name = "EntityForm";
-			this.RightToLeft = System.Windows.Forms.RightToLeft.Yes;
-			this.ShowInTaskbar = false;
-			this.StartPosition = System.Windows.Forms.FormStartPosition.CenterParent;
 			this.ResumeLayout(false);
 
 		}
@@ -148,16 +111,16 @@ namespace FENLEREN.Security.WinUI
 			_ID = Identity.DiscoverPrimaryKey(_Row);
 		}
 
-		private void btnOk_Click(object sender, System.EventArgs e)
+		protected override bool Accept()
 		{
 			// An empty name is refused and the dialog stays open.
 			if (txtName.Text.Trim().Length == 0)
 			{
 				MessageBox.ShowMessage("نام را وارد کنيد");
-				return;
+				return false;
 			}
 			Save();
-			this.DialogResult = DialogResult.OK;
+			return true;
 		}
 	}
 }
