@@ -25,8 +25,7 @@ namespace FENLEREN.Security.Tests
 			string name = UI.NewName(), sub = UI.NewName();
 			using (MainForm form = UI.Main())
 			{
-				TreeNode group = UI.Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[0];
-				group.Expand();
+				TreeNode group = UI.Group(form, 0);
 				UI.Click(form, group);
 				Menu(form, "NewCategory", UI.Fill("txtName", name, "txtCaption", name + "c"));
 				TreeNode category = UI.Node(group.Nodes, name + "c");
@@ -55,8 +54,7 @@ namespace FENLEREN.Security.Tests
 			UI.Sql("INSERT INTO Categories (Name, Caption) VALUES (@p0, @p0)", category);
 			using (MainForm form = UI.Main())
 			{
-				TreeNode group = UI.Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[0];
-				group.Expand();
+				TreeNode group = UI.Group(form, 0);
 				TreeNode node = UI.Node(group.Nodes, category);
 				UI.Click(form, node);
 				Menu(form, "NewPermission", UI.Fill("txtName", name, "txtCaption", name));
@@ -78,8 +76,7 @@ namespace FENLEREN.Security.Tests
 			string name = UI.NewName();
 			using (MainForm form = UI.Main())
 			{
-				TreeNode group = UI.Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[1];
-				group.Expand();
+				TreeNode group = UI.Group(form, 1);
 				UI.Click(form, group);
 				Menu(form, "NewUser", UI.Fill("txtName", name, "txtFirstName", "F", "txtLastName", "L"));
 				TreeNode user = UI.Node(group.Nodes, name);
@@ -106,8 +103,7 @@ namespace FENLEREN.Security.Tests
 			string name = UI.NewName();
 			using (MainForm form = UI.Main())
 			{
-				TreeNode group = UI.Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[2];
-				group.Expand();
+				TreeNode group = UI.Group(form, 2);
 				UI.Click(form, group);
 				Menu(form, "NewRole", UI.Fill("txtName", name, "txtCaption", name));
 				TreeNode role = UI.Node(group.Nodes, name);
@@ -129,8 +125,7 @@ namespace FENLEREN.Security.Tests
 			UI.Sql("INSERT INTO Users (Name, Password) VALUES (@p0, 'old')", name);
 			using (MainForm form = UI.Main())
 			{
-				TreeNode group = UI.Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[1];
-				group.Expand();
+				TreeNode group = UI.Group(form, 1);
 				UI.Click(form, UI.Node(group.Nodes, "ADMIN"));
 				Menu(form, "Delete", UI.Answer(DialogResult.Yes), UI.Answer(DialogResult.OK));
 				UI.Node(group.Nodes, "ADMIN");
@@ -154,8 +149,7 @@ namespace FENLEREN.Security.Tests
 			UI.Sql("INSERT INTO Roles (Name, Caption) VALUES (@p0, @p0)", name);
 			using (MainForm form = UI.Main())
 			{
-				TreeNode group = UI.Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[2];
-				group.Expand();
+				TreeNode group = UI.Group(form, 2);
 				UI.Click(form, UI.Node(group.Nodes, name));
 				UI.Sql("DELETE FROM Roles WHERE Name = @p0", name);
 				Menu(form, "Delete", UI.Answer(DialogResult.Yes));

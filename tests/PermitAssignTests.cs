@@ -27,8 +27,7 @@ namespace FENLEREN.Security.Tests
 			int loaded = -1;
 			using (MainForm form = UI.Main())
 			{
-				TreeNode group = UI.Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[owners];
-				group.Expand();
+				TreeNode group = UI.Group(form, owners);
 				UI.Click(form, UI.Node(group.Nodes, owner));
 				UI.Run(() => UI.Call(form, "mnuAssignPermit_Click", form, EventArgs.Empty), dialog =>
 				{
@@ -113,8 +112,7 @@ namespace FENLEREN.Security.Tests
 
 			using (MainForm form = UI.Main())
 			{
-				TreeNode group = UI.Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[1];
-				group.Expand();
+				TreeNode group = UI.Group(form, 1);
 				UI.Click(form, UI.Node(group.Nodes, user));
 				UI.Run(() => UI.Call(form, "mnuEdit_Click", form, EventArgs.Empty), dialog =>
 				{

@@ -96,6 +96,14 @@ namespace FENLEREN.Security.Tests
 			return form;
 		}
 
+		/// <summary>The root's group at the index (permissions, users, groups), expanded so its children are loaded.</summary>
+		public static TreeNode Group(MainForm form, int index)
+		{
+			TreeNode group = Get<TreeView>(form, "tvwMain").Nodes[0].Nodes[index];
+			group.Expand();
+			return group;
+		}
+
 		public static TreeNode Node(TreeNodeCollection nodes, string text)
 		{
 			return nodes.Cast<TreeNode>().Single(node => node.Text == text);
