@@ -482,7 +482,7 @@ namespace FENLEREN.Security.WinUI
 					break;
 
 				case USER_GROUP_NODE:
-					this.ReloadLoadUserGroupNodes(SelectedNode);
+					this.ReloadUserGroupNodes(SelectedNode);
 					break;
 				case ROLE_GROUP_NODE:
 					this.ReloadRoleGroupNodes(SelectedNode);
@@ -574,7 +574,7 @@ namespace FENLEREN.Security.WinUI
 			tvwMain.SelectedNode = _RootNode;
 		}
 
-		void ReloadLoadUserGroupNodes(TreeNode node)
+		void ReloadUserGroupNodes(TreeNode node)
 		{
 			if (node == null)
 				return;
@@ -603,7 +603,7 @@ namespace FENLEREN.Security.WinUI
 			// children are fetched now; once loaded, expanding again keeps the existing nodes and
 			// a refresh must go through the Reload method.
 			if (node.Nodes.Count == 1 && GetNodeKind(node.Nodes[0]) == DUMMY_NODE)
-				ReloadLoadUserGroupNodes (node);
+				ReloadUserGroupNodes (node);
 			
 		}
 
