@@ -324,23 +324,23 @@ namespace FENLEREN.Security.WinUI
 						child.Nodes.Add(childDummy);
 					}
 				}
-				IBusinessFacadeLayerBase tmpBfl;
+				IBusinessFacadeLayerBase permissionBfl;
 				if(_PermitType == PermissionType.UserPermission)
 				{
-					tmpBfl = new UserPermissionBFL();
+					permissionBfl = new UserPermissionBFL();
 					categoryCriteria = Criteria.EqualCriteria (UserPermissionTableBase.CategoryID.ColumnName, ((MainForm.TreeNodeData)node.Tag).Row[CategoryTableBase.ID.ColumnName]);
 					// The owner's first key column is taken as the user ID.
 					categoryCriteria = Criteria.AndCriteria(categoryCriteria, Criteria.EqualCriteria(UserPermissionTableBase.UserID.ColumnName, _PermitOwnerId.Columns[0].Value));
 				}
 				else
 				{
-					tmpBfl = new RolePermissionBFL();
+					permissionBfl = new RolePermissionBFL();
 					categoryCriteria = Criteria.EqualCriteria (RolePermissionTableBase.CategoryID.ColumnName, ((MainForm.TreeNodeData)node.Tag).Row[CategoryTableBase.ID.ColumnName]);
 					categoryCriteria = Criteria.AndCriteria(categoryCriteria, Criteria.EqualCriteria(RolePermissionTableBase.RoleID.ColumnName, _PermitOwnerId.Columns[0].Value));
 				}
 				// The permission rows are cached on the node's tag, so reselecting the category
 				// shows the same rows, keeping edits made in this dialog.
-				table = tmpBfl.GetByCriteria(categoryCriteria);
+				table = permissionBfl.GetByCriteria(categoryCriteria);
 				((MainForm.TreeNodeData)node.Tag).Table = table;
 			}
 		}
@@ -472,15 +472,15 @@ namespace FENLEREN.Security.WinUI
 			// Icon index doubles as the state: 0 denied, 1 granted, 2 inherited (users only).
 			// Adding one gives the next state, e.g. granted (1) becomes inherited (2), then wraps
 			// to denied (0).
-			int currentImgIndex = lvItem.ImageIndex + 1;
+			int newImgIndex = lvItem.ImageIndex + 1;
 			DataRow dr = (DataRow)lvItem.Tag;
 			if(this._PermitType == PermissionType.UserPermission)
 			{
-				if(currentImgIndex > 2)
-					currentImgIndex = 0;
-				switch(currentImgIndex)
+				if(newImgIndex > 2)
+					newImgIndex = 0;
+				switch(newImgIndex)
 				{
-					case 0://Cancle Permit
+					case 0://Cancel Permit
 						dr[UserPermissionTableBase.IsInherited.ColumnName] = false;
 						dr[UserPermissionTableBase.IsGranted.ColumnName] = false;
 						break;
@@ -508,11 +508,11 @@ namespace FENLEREN.Security.WinUI
 			}
 			else
 			{
-				if(currentImgIndex > 1)
-					currentImgIndex = 0;
-				switch(currentImgIndex)
+				if(newImgIndex > 1)
+					newImgIndex = 0;
+				switch(newImgIndex)
 				{
-					case 0://Cancle Permit
+					case 0://Cancel Permit
 						dr[RolePermissionTableBase.IsGranted.ColumnName] = false;
 						break;
 					case 1://Grant Permit
@@ -526,7 +526,7 @@ namespace FENLEREN.Security.WinUI
 					dr.RejectChanges();
 				}
 			}
-			lvItem.ImageIndex = currentImgIndex;
+			lvItem.ImageIndex = newImgIndex;
 			// The row is its own key, so each row is listed once however often it is toggled;
 			// reverted rows stay listed but are filtered out by RowState when saving.
 			if(!_ChangedRows.Contains(dr))
